@@ -490,6 +490,38 @@ Type.Missing, Type.Missing, Type.Missing);
             excelApp.Quit();
             
         }
+        private unsafe void from_excel()
+        {
+            Ms_Excel.Application excelApp = null;
+            Ms_Excel.Workbook excelBook = null;
+            Ms_Excel._Worksheet excelSheet = null;
+            if (openFileDialog1.ShowDialog() != DialogResult.OK)
+            {
+                return;
+            }
+            excelApp = new Ms_Excel.Application();
+            excelBook = excelApp.Workbooks.Open(openFileDialog1.FileName, Type.Missing, Type.Missing,
+Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing,
+Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing,
+Type.Missing, Type.Missing);
+            excelApp.Visible = false;
+            excelSheet = (Ms_Excel.Worksheet)excelBook.Worksheets[1];
+            for (int i = 0; i < szw_da->cs; i++)
+            {
+                szw_da->lines[i].corr = Convert.ToDouble(((Ms_Excel.Range)excelSheet.Cells[i + 2, 4]).Value2);
+            }
+            for (int i = 0; i < szw_da->dcs; i++)
+            {
+                if (!(szw_da->dian[i].height_g > 0))
+                {
+                    szw_da->dian[i].height_pc = Convert.ToDouble(((Ms_Excel.Range)excelSheet.Cells[i + 2, 7]).Value2);
+                }
+            }
+            excelBook.Close(false, Type.Missing, Type.Missing);
+            excelBook = null;
+            excelApp.Quit();
+            Proj_Saved = false;
+        }
         private unsafe int is_keywords()
         {
             int wp = 0;
@@ -957,6 +989,79 @@ Type.Missing, Type.Missing, Type.Missing);
 
         }
 
+        private unsafe void generate_case_szw()
+        {
+            int i, j, a, b, n, cs;
+            double t, r;
+            bool ok;
+            szw_dian* d = szw_da->dian;
+            szw_line* ln = szw_da->lines;
+            double dist(int p, int q)
+            {
+                return Math.Sqrt(Math.Pow(d[p].longitude - d[q].longitude, 2) + Math.Pow(d[p].latitude - d[q].latitude, 2));
+            }
+            szw_da->cht = (int)zz.uniform(1, 10000);
+            n = (int)zz.uniform(6, szw_tj.max_dcs + 1);
+            szw_da->dcs = n;
+            // 各点依次落在绕网中心的扇区内，彼此相距不小于 4 km
+            do
+            {
+                for (i = 0; i < n; i++)
+                {
+                    t = 2 * Math.PI * (i + zz.uniform(0.2, 0.8)) / n;
+                    r = zz.uniform(0.35, 1);
+                    d[i].longitude = 18000 + 17000 * r * Math.Cos(t);
+                    d[i].latitude = 14000 + 13000 * r * Math.Sin(t);
+                }
+                ok = true;
+                for (i = 0; i < n; i++)
+                {
+                    for (j = 0; j < i; j++)
+                    {
+                        ok = ok && dist(i, j) >= 4000;
+                    }
+                }
+            } while (!ok);
+            for (i = 0; i < n; i++)
+            {
+                d[i].height = zz.uniform(20, 80);
+                d[i].height_g = 0;
+                d[i].height_pc = 0;
+            }
+            // 两个基准点
+            a = (int)zz.uniform(0, n);
+            b = (a + 1 + (int)zz.uniform(0, n - 1)) % n;
+            d[a].height_g = d[a].height;
+            d[b].height_g = d[b].height;
+            // 相邻点连成闭合环，再加 1 至 3 条不重复的对角路线
+            cs = n + (int)zz.uniform(1, 4);
+            szw_da->cs = cs;
+            for (i = 0; i < cs; i++)
+            {
+                if (i < n)
+                {
+                    a = i;
+                    b = (i + 1) % n;
+                }
+                else
+                {
+                    do
+                    {
+                        a = (int)zz.uniform(0, n);
+                        b = (a + 2 + (int)zz.uniform(0, n - 3)) % n;
+                        for (j = 0; j < i && !(ln[j].pn == a && ln[j].rn == b) && !(ln[j].pn == b && ln[j].rn == a); j++) ;
+                    } while (j < i);
+                }
+                ln[i].pn = a;
+                ln[i].rn = b;
+                ln[i].l = dist(a, b);
+                ln[i].height = d[b].height - d[a].height + zz.normal(0, 0.002 * Math.Sqrt(ln[i].l / 1000));
+                ln[i].corr = 0;
+            }
+            szw_da->s0 = 0;
+            szw_da->sp = 0;
+        }
+
         private void graph_p_Paint(object sender, PaintEventArgs e)
         {
             graph_paint(graph_p);
@@ -1096,6 +1201,26 @@ Type.Missing, Type.Missing, Type.Missing);
             n = dt_dgv_cd.CurrentCell.RowIndex;
             szw_da->dian[n].height_pc = Convert.ToDouble(dt_dgv_cd.Rows[n].Cells[1].Value);
             Proj_Saved = false;
+        }
+
+        private unsafe void sigma0_tb_TextChanged(object sender, EventArgs e)
+        {
+            double d;
+            if (double.TryParse(sigma0_tb.Text, out d) && d != szw_da->s0)
+            {
+                szw_da->s0 = d;
+                Proj_Saved = false;
+            }
+        }
+
+        private unsafe void sigmap_tb_TextChanged(object sender, EventArgs e)
+        {
+            double d;
+            if (double.TryParse(sigmap_tb.Text, out d) && d != szw_da->sp)
+            {
+                szw_da->sp = d;
+                Proj_Saved = false;
+            }
         }
 
         private void importToolStripMenuItem_Click(object sender, EventArgs e)
