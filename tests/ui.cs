@@ -53,6 +53,14 @@ namespace pckcsj_student.Tests
             return (for_levels)main.MdiChildren.Last();
         }
 
+        protected for_levels open_file(string file)
+        {
+            for_levels lv = open_window();
+            answer_file(get<OpenFileDialog>(lv, "openFileDialog1"), file);
+            click(lv, "openToolStripMenuItem");
+            return lv;
+        }
+
         protected static void answer(Func<bool> step)
         {
             Timer t = new Timer { Interval = 50 };
