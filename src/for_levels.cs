@@ -68,6 +68,7 @@ namespace pckcsj_student
             {
                 InitializeComponent();
                 szw_da = (szw_tj*)Marshal.AllocHGlobal(sizeof(szw_tj)).ToPointer();
+                *szw_da = new szw_tj();
                 szw_da->dcs = 0;
                 szw_da->cs = 0;
                 new_program_diag = new new_program();
@@ -102,6 +103,14 @@ namespace pckcsj_student
             if (disposing)
             {
                 ilg();
+            }
+            unsafe
+            {
+                if (szw_da != null)
+                {
+                    Marshal.FreeHGlobal((IntPtr)szw_da);
+                    szw_da = null;
+                }
             }
             base.Dispose(disposing);
         }
@@ -142,16 +151,24 @@ namespace pckcsj_student
             Boolean status = false;
             sbyte* ptr;
             DateTime d_time, t_time;
-            if (File.Exists(Program_File_Name))
+            try
             {
-                fs = new FileStream(Program_File_Name, System.IO.FileMode.Open,
-                System.IO.FileAccess.ReadWrite, System.IO.FileShare.Write);
-            }
-            else
-            {
-                fs = new FileStream(Program_File_Name, System.IO.FileMode.Create,
-                System.IO.FileAccess.ReadWrite, System.IO.FileShare.Write);
+                if (File.Exists(Program_File_Name))
+                {
+                    fs = new FileStream(Program_File_Name, System.IO.FileMode.Open,
+                    System.IO.FileAccess.ReadWrite, System.IO.FileShare.Write);
+                }
+                else
+                {
+                    fs = new FileStream(Program_File_Name, System.IO.FileMode.Create,
+                    System.IO.FileAccess.ReadWrite, System.IO.FileShare.Write);
 
+                }
+            }
+            catch (UnauthorizedAccessException)
+            {
+                System.Windows.Forms.MessageBox.Show("存盘被取消！");
+                return status;
             }
             t_time = System.DateTime.Now;
 
@@ -273,7 +290,7 @@ namespace pckcsj_student
             richTextBox1.Text = "姓名：" + s + "    "+ "\n";
             
             s = wchar_util.hwt(szw_da->xh);
-            if (s == " ")
+            if (s.Trim() == "")
             {
                 richTextBox1.AppendText("请输入学号（新建）！" + "\n");
             }
@@ -370,6 +387,13 @@ namespace pckcsj_student
             gm.DrawLine(pen, 0, mh - 1, mw - 1, mh - 1);
             gm.DrawLine(pen, mw - 1, mh - 1, mw - 1, 0);
             gm.DrawLine(pen, mw - 1, 0, 0, 0);
+            gm.Dispose();
+            gm1.Dispose();
+            p.Dispose();
+            pen.Dispose();
+            pen1.Dispose();
+            myfont.Dispose();
+            mySolidBrush1.Dispose();
             String 资料;
             资料 = Work_Dir + "\\yyy.bmp";
             Bt.Save(资料);
@@ -508,13 +532,25 @@ Type.Missing, Type.Missing);
             excelSheet = (Ms_Excel.Worksheet)excelBook.Worksheets[1];
             for (int i = 0; i < szw_da->cs; i++)
             {
-                szw_da->lines[i].corr = Convert.ToDouble(((Ms_Excel.Range)excelSheet.Cells[i + 2, 4]).Value2);
+                try
+                {
+                    szw_da->lines[i].corr = Convert.ToDouble(((Ms_Excel.Range)excelSheet.Cells[i + 2, 4]).Value2);
+                }
+                catch (FormatException)
+                {
+                }
             }
             for (int i = 0; i < szw_da->dcs; i++)
             {
                 if (!(szw_da->dian[i].height_g > 0))
                 {
-                    szw_da->dian[i].height_pc = Convert.ToDouble(((Ms_Excel.Range)excelSheet.Cells[i + 2, 7]).Value2);
+                    try
+                    {
+                        szw_da->dian[i].height_pc = Convert.ToDouble(((Ms_Excel.Range)excelSheet.Cells[i + 2, 7]).Value2);
+                    }
+                    catch (FormatException)
+                    {
+                    }
                 }
             }
             excelBook.Close(false, Type.Missing, Type.Missing);
@@ -959,6 +995,14 @@ Type.Missing, Type.Missing);
                 System.Windows.Forms.MessageBox.Show("未新建项目！");
                 return;
             }
+            if (File.Exists(new_program_diag.Program_File_Name + ".szw"))
+            {
+                result = new_pro_y_n.ShowDialog();
+                if(result != DialogResult.OK)
+                {
+                    return;
+                }
+            }
             Program_File_Name = new_program_diag.Program_File_Name + ".szw";
             this.Text = "已选定水准网项目";
 
@@ -968,14 +1012,6 @@ Type.Missing, Type.Missing);
             t_time = System.DateTime.Now;
             string_to_wchar(t_time.ToString("yyyy/MM/dd hh:mm:ss"), szw_da->dt);
             szw_da->istype = 2;
-            if (File.Exists(Program_File_Name))
-            {
-                result = new_pro_y_n.ShowDialog();
-                if(result != DialogResult.OK)
-                {
-                    return;
-                }
-            }
             fs = File.Create(Program_File_Name);
             fs.Close();
 
@@ -1081,7 +1117,7 @@ Type.Missing, Type.Missing);
             FileStream fs = null;
             
             fs = new FileStream(Program_File_Name, System.IO.FileMode.Open,
-                System.IO.FileAccess.ReadWrite, System.IO.FileShare.Read);
+                System.IO.FileAccess.Read, System.IO.FileShare.Read);
             long length;
             length = fs.Length;
             byte[] vdata = null;
@@ -1179,8 +1215,14 @@ Type.Missing, Type.Missing);
         private unsafe void dt_dgv_CellEndEdit(object sender, DataGridViewCellEventArgs e)
         {
             int n;
+            double d;
             n = dt_dgv.CurrentCell.RowIndex;
-            szw_da->lines[n].corr = Convert.ToDouble(dt_dgv.Rows[n].Cells[3].Value);
+            if (!double.TryParse(Convert.ToString(dt_dgv.Rows[n].Cells[3].Value), out d))
+            {
+                dt_dgv.Rows[n].Cells[3].Value = (Math.Round(szw_da->lines[n].corr * 1000) / 1000).ToString();
+                return;
+            }
+            szw_da->lines[n].corr = d;
             Proj_Saved = false;
         }
 
@@ -1198,8 +1240,14 @@ Type.Missing, Type.Missing);
         private unsafe void dt_dgv_cd_CellEndEdit(object sender, DataGridViewCellEventArgs e)
         {
             int n;
+            double d;
             n = dt_dgv_cd.CurrentCell.RowIndex;
-            szw_da->dian[n].height_pc = Convert.ToDouble(dt_dgv_cd.Rows[n].Cells[1].Value);
+            if (!double.TryParse(Convert.ToString(dt_dgv_cd.Rows[n].Cells[1].Value), out d))
+            {
+                dt_dgv_cd.Rows[n].Cells[1].Value = (Math.Round(szw_da->dian[n].height_pc * 1000) / 1000).ToString();
+                return;
+            }
+            szw_da->dian[n].height_pc = d;
             Proj_Saved = false;
         }
 

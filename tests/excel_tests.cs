@@ -27,7 +27,7 @@ namespace pckcsj_student.Tests
                 {
                     Assert.Equal(" " + da->lines[i].pn + " -> " + da->lines[i].rn, ws.Cell(i + 2, 1).GetString());
                     Assert.Equal(System.Math.Round(da->lines[i].height, 3), ws.Cell(i + 2, 3).GetDouble());
-                    ws.Cell(i + 2, 4).Value = 0.5 + i;
+                    ws.Cell(i + 2, 4).Value = i == 0 ? (object)"abc" : 0.5 + i;
                 }
                 for (int i = 0; i < da->dcs; i++)
                 {
@@ -43,7 +43,7 @@ namespace pckcsj_student.Tests
             DataGridView lines = get<DataGridView>(lv, "dt_dgv"), points = get<DataGridView>(lv, "dt_dgv_cd");
             for (int i = 0; i < da->cs; i++)
             {
-                Assert.Equal((0.5 + i).ToString(), lines.Rows[i].Cells[3].Value);
+                Assert.Equal(i == 0 ? "0" : (0.5 + i).ToString(), lines.Rows[i].Cells[3].Value);
             }
             for (int i = 0; i < da->dcs; i++)
             {

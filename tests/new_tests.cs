@@ -68,7 +68,7 @@ namespace pckcsj_student.Tests
         }
 
         [Fact]
-        public void cancel_writes_nothing_and_an_existing_file_answered_no_is_kept()
+        public unsafe void cancel_writes_nothing_and_an_existing_file_answered_no_is_kept()
         {
             for_levels lv = open_window();
             answer_new("2021001", "王五", null);
@@ -77,9 +77,10 @@ namespace pckcsj_student.Tests
             Assert.Equal("未新建项目！", message);
             Assert.Empty(Directory.GetFiles(dir));
 
+            string p1 = new_project(lv, "p1");
             string old = Path.Combine(dir, "old");
             File.WriteAllBytes(old + ".szw", new byte[] { 1, 2, 3 });
-            answer_new("2021001", "王五", old);
+            answer_new("2021002", "赵六", old);
             bool asked = false;
             answer(() =>
             {
@@ -94,7 +95,10 @@ namespace pckcsj_student.Tests
             });
             click(lv, "newToolStripMenuItem");
             Assert.True(asked);
+            click(lv, "saveToolStripMenuItem");
             Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(old + ".szw"));
+            Assert.Equal(p1, lv.Program_File_Name);
+            Assert.Equal("王五", wchar_util.hwt(lv.szw_da->nm));
         }
     }
 }

@@ -27,9 +27,15 @@ namespace pckcsj_student.Tests
             edit(get<DataGridView>(lv, "dt_dgv"), 0, 3, "1.234");
             Assert.False(lv.Proj_Saved);
             click(lv, "saveToolStripMenuItem");
+            edit(get<DataGridView>(lv, "dt_dgv"), 0, 3, "abc");
+            Assert.True(lv.Proj_Saved);
+            Assert.Equal("1.234", get<DataGridView>(lv, "dt_dgv").Rows[0].Cells[3].Value);
             edit(get<DataGridView>(lv, "dt_dgv_cd"), unknown, 1, "55.5");
             Assert.False(lv.Proj_Saved);
             click(lv, "saveToolStripMenuItem");
+            edit(get<DataGridView>(lv, "dt_dgv_cd"), unknown, 1, "");
+            Assert.True(lv.Proj_Saved);
+            Assert.Equal("55.5", get<DataGridView>(lv, "dt_dgv_cd").Rows[unknown].Cells[1].Value);
             sigma0.Text = "-";
             sigma0.Text = "2.5";
             Assert.False(lv.Proj_Saved);
