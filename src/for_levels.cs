@@ -102,7 +102,7 @@ namespace pckcsj_student
         {
             if (disposing)
             {
-                ilg();
+                dispose_components();
             }
             unsafe
             {
@@ -115,7 +115,7 @@ namespace pckcsj_student
             base.Dispose(disposing);
         }
 
-        private void ilg()
+        private void dispose_components()
         {
             if (components != null) { components.Dispose(); }
         }
@@ -173,7 +173,7 @@ namespace pckcsj_student
             t_time = System.DateTime.Now;
 
             string_to_wchar(t_time.ToString("yyyy/MM/dd hh:mm:ss"), szw_da->dt);
-            szw_da->chusk = is_keywords();
+            szw_da->checksum = keywords_checksum();
             length = sizeof(szw_tj);
 
             vdata = new byte[length];
@@ -193,25 +193,25 @@ namespace pckcsj_student
         }
         private unsafe void disp_ct_tab()
         {
-            int api, pn, rn;
+            int i, pn, rn;
             String s;
             double d1, d2;
             string[] rows;
             ct_dgv.Rows.Clear();
 
-            for (api = 0; api < szw_da->cs; api++)
+            for (i = 0; i < szw_da->cs; i++)
             {
-                pn = szw_da->lines[api].pn;
-                rn = szw_da->lines[api].rn;
+                pn = szw_da->lines[i].pn;
+                rn = szw_da->lines[i].rn;
                 s = " " + pn.ToString() + " -> " + rn.ToString();
                 rows = new string[] { s };
                 ct_dgv.Rows.Add(rows);
-                d1 = Math.Round(szw_da->lines[api].height * 1000) / 1000;
+                d1 = Math.Round(szw_da->lines[i].height * 1000) / 1000;
                 d2 = d1;
-                ct_dgv.Rows[api].Cells[1].Value = d2.ToString();
-                d1 = Math.Round(szw_da->lines[api].l) / 1000;
+                ct_dgv.Rows[i].Cells[1].Value = d2.ToString();
+                d1 = Math.Round(szw_da->lines[i].l) / 1000;
                 d2 = d1;
-                ct_dgv.Rows[api].Cells[2].Value = d2.ToString();
+                ct_dgv.Rows[i].Cells[2].Value = d2.ToString();
 
             }
 
@@ -220,7 +220,7 @@ namespace pckcsj_student
 
         private unsafe void disp_dt_tab()
         {
-            int api, pn, rn;
+            int i, pn, rn;
             String s;
             double d1, d2;
             string[] rows;
@@ -230,44 +230,44 @@ namespace pckcsj_student
             sigma0_tb.Text = s0.ToString();
             double sp = szw_da->sp;
             sigmap_tb.Text = sp.ToString();
-            for (api = 0; api < szw_da->cs; api++)
+            for (i = 0; i < szw_da->cs; i++)
             {
-                pn = szw_da->lines[api].pn;
-                rn = szw_da->lines[api].rn;
+                pn = szw_da->lines[i].pn;
+                rn = szw_da->lines[i].rn;
                 s = " " + pn.ToString() + " -> " + rn.ToString();
                 rows = new string[] { s };
                 dt_dgv.Rows.Add(rows);
-                d1 = Math.Round(szw_da->lines[api].l) / 1000;
+                d1 = Math.Round(szw_da->lines[i].l) / 1000;
                 d2 = d1;
-                dt_dgv.Rows[api].Cells[1].Value = d2.ToString();
-                d1 = Math.Round(szw_da->lines[api].height * 1000) / 1000;
+                dt_dgv.Rows[i].Cells[1].Value = d2.ToString();
+                d1 = Math.Round(szw_da->lines[i].height * 1000) / 1000;
                 d2 = d1;
-                dt_dgv.Rows[api].Cells[2].Value = d2.ToString();
-                d1 = Math.Round(szw_da->lines[api].corr * 1000) / 1000;
+                dt_dgv.Rows[i].Cells[2].Value = d2.ToString();
+                d1 = Math.Round(szw_da->lines[i].corr * 1000) / 1000;
                 d2 = d1;
-                dt_dgv.Rows[api].Cells[3].Value = d2.ToString();
+                dt_dgv.Rows[i].Cells[3].Value = d2.ToString();
 
 
             }
-            for (api = 0; api < szw_da->dcs; api++)
+            for (i = 0; i < szw_da->dcs; i++)
             {
-                rows = new string[] { "   "+api.ToString() };
+                rows = new string[] { "   "+i.ToString() };
                 dt_dgv_cd.Rows.Add(rows);
-                if (szw_da->dian[api].height_g > 0)
+                if (szw_da->dian[i].height_g > 0)
                 {
-                    DataGridViewRow row = dt_dgv_cd.Rows[api];
+                    DataGridViewRow row = dt_dgv_cd.Rows[i];
                     Color color = Color.Red;
                     row.DefaultCellStyle.ForeColor = color;
-                    d1 = Math.Round(szw_da->dian[api].height*1000) / 1000;
+                    d1 = Math.Round(szw_da->dian[i].height*1000) / 1000;
                     d2 = d1;
-                    dt_dgv_cd.Rows[api].Cells[1].Value = d2.ToString()+"（已知值）";
-                    dt_dgv_cd.Rows[api].Cells[1].ReadOnly = true;
+                    dt_dgv_cd.Rows[i].Cells[1].Value = d2.ToString()+"（已知值）";
+                    dt_dgv_cd.Rows[i].Cells[1].ReadOnly = true;
                 }
                 else
                 {
-                    d1 = Math.Round(szw_da->dian[api].height_pc * 1000) / 1000;
+                    d1 = Math.Round(szw_da->dian[i].height_pc * 1000) / 1000;
                     d2 = d1;
-                    dt_dgv_cd.Rows[api].Cells[1].Value = d2.ToString();
+                    dt_dgv_cd.Rows[i].Cells[1].Value = d2.ToString();
                 }
             }
 
@@ -278,7 +278,7 @@ namespace pckcsj_student
            
             
           
-            s = wchar_util.hwt(szw_da->nm);
+            s = wchar_util.to_string(szw_da->nm);
             if (s == "")
             {
                 s = "张三";
@@ -289,7 +289,7 @@ namespace pckcsj_student
             }
             richTextBox1.Text = "姓名：" + s + "    "+ "\n";
             
-            s = wchar_util.hwt(szw_da->xh);
+            s = wchar_util.to_string(szw_da->xh);
             if (s.Trim() == "")
             {
                 richTextBox1.AppendText("请输入学号（新建）！" + "\n");
@@ -323,7 +323,7 @@ namespace pckcsj_student
         }
         private unsafe void graph_paint(Panel MyPanel)
         {
-            int api;
+            int i;
             Graphics gm1 = null;
             Graphics gm = null;
             if (szw_da->dcs == 0)
@@ -343,13 +343,13 @@ namespace pckcsj_student
             pen.CustomEndCap = new System.Drawing.Drawing2D.AdjustableArrowCap(4, 3);
             Font myfont = new Font("宋体", 10);
             SolidBrush mySolidBrush1 = new SolidBrush(Color.Red);
-            for (api = 0; api < szw_da->cs; api++)
+            for (i = 0; i < szw_da->cs; i++)
             {
                 int id1, id2;
                 int x1, y1, x2, y2;
                 int px, py;
-                id1 = szw_da->lines[api].pn;
-                id2 = szw_da->lines[api].rn;
+                id1 = szw_da->lines[i].pn;
+                id2 = szw_da->lines[i].rn;
                 px = (int)(0.5 * (szw_da->dian[id1].longitude + szw_da->dian[id2].longitude) / 100);
                 py = (int)(0.5 * (szw_da->dian[id1].latitude + szw_da->dian[id2].latitude) / 100);
                 x1 = (int)(szw_da->dian[id1].longitude);
@@ -361,21 +361,19 @@ namespace pckcsj_student
                 gm1.DrawLine(pen1, x1/100 + 20, graph_p.Height - 20 - y1/100, x2/100 + 20, graph_p.Height -20  - y2/100);
                 gm.DrawLine(pen1, x1/100 + 20, graph_p.Height - 20 - y1/100, x2/100 + 20, graph_p.Height -20  - y2/100);
             }
-            for (api = 0; api < szw_da->dcs; api++)
+            for (i = 0; i < szw_da->dcs; i++)
             {
-                int i,x, y;
-                x = (int)(szw_da->dian[api].latitude);
-                y = (int)(szw_da->dian[api].longitude);
+                int x, y;
+                x = (int)(szw_da->dian[i].latitude);
+                y = (int)(szw_da->dian[i].longitude);
                 gm1.DrawEllipse(p, y/100 + 20-3, graph_p.Height - 20 - x/100-3, 6, 6);
                 gm.DrawEllipse(p, y/100 + 20-3, graph_p.Height - 20 - x/100-3, 6, 6);
-                if (szw_da->dian[api].height_g > 0)
+                if (szw_da->dian[i].height_g > 0)
                 {
                     gm1.FillEllipse(mySolidBrush1, y/100 + 20-5, graph_p.Height -20 - x/100-5, 10, 10);
                     gm.FillEllipse(mySolidBrush1, y/100 + 20-5, graph_p.Height - 20 - x/100-5, 10, 10);
                 }
-                i = api;
                 gm1.DrawString(" " + i.ToString(), myfont, Brushes.Black, (float)((y / 100 + 20)), (float)(graph_p.Height - 20 - x / 100-4));
-                i = api;
                 gm.DrawString(" " + i.ToString(), myfont, Brushes.Black, (float)((y / 100 + 20)), (float)(graph_p.Height - 20 - x / 100-4));
 
                 
@@ -394,9 +392,9 @@ namespace pckcsj_student
             pen1.Dispose();
             myfont.Dispose();
             mySolidBrush1.Dispose();
-            String 资料;
-            资料 = Work_Dir + "\\yyy.bmp";
-            Bt.Save(资料);
+            String bmp_file;
+            bmp_file = Work_Dir + "\\yyy.bmp";
+            Bt.Save(bmp_file);
             if (Bt != null)
             {
                 Bt.Dispose();
@@ -417,7 +415,7 @@ namespace pckcsj_student
             String sSaveFileName = null;
             int n;
             Ms_Excel.Worksheet wst1 = null;
-            String 资料 = null;
+            String bmp_file = null;
             if (saveFileDialog1.ShowDialog() != DialogResult.OK)
             {
                 return;
@@ -503,8 +501,8 @@ Type.Missing, Type.Missing);
 
             wst1 = ((Ms_Excel.Worksheet)excelBook.Worksheets[2]);
             ((Ms_Excel.Worksheet)excelApp.ActiveWorkbook.Sheets[2]).Select(Type.Missing);
-            资料 = Work_Dir + "\\yyy.bmp";
-            excelSheet.Shapes.AddPicture(资料, Microsoft.Office.Core.MsoTriState.msoFalse, Microsoft.Office.Core.MsoTriState.msoTrue, 500, 50, graph_p.Width / 2, graph_p.Height / 2);
+            bmp_file = Work_Dir + "\\yyy.bmp";
+            excelSheet.Shapes.AddPicture(bmp_file, Microsoft.Office.Core.MsoTriState.msoFalse, Microsoft.Office.Core.MsoTriState.msoTrue, 500, 50, graph_p.Width / 2, graph_p.Height / 2);
             excelBook.SaveAs(sSaveFileName,
 Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing,
 Ms_Excel.XlSaveAsAccessMode.xlExclusive, Type.Missing, Type.Missing,
@@ -558,7 +556,7 @@ Type.Missing, Type.Missing);
             excelApp.Quit();
             Proj_Saved = false;
         }
-        private unsafe int is_keywords()
+        private unsafe int keywords_checksum()
         {
             int wp = 0;
             for (int i = 0; i < (int)wchar_util.wcslen(szw_da->dt); i++)
@@ -1138,7 +1136,7 @@ Type.Missing, Type.Missing);
             for (i = 0; i < (int)length; i++) {
                 *(fp + i) = (sbyte)(vdata[i]);
             }
-            if (szw_da->chusk != is_keywords())
+            if (szw_da->checksum != keywords_checksum())
             {
 
                 System.Windows.Forms.MessageBox.Show("文件已被非法修改！");

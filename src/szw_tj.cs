@@ -31,7 +31,7 @@ namespace pckcsj_student
         public int cht;
         public int dcs;
         public int cs;
-        public int chusk;
+        public int checksum;
         public double s0;
         public double sp;
         public fixed char dt[32];

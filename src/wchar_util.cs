@@ -3,7 +3,7 @@ namespace pckcsj_student
     public static class wchar_util
     {
         // 以 0 结尾的宽字符串
-        public static unsafe string hwt(char* s)
+        public static unsafe string to_string(char* s)
         {
             return new string(s);
         }

@@ -98,7 +98,7 @@ namespace pckcsj_student.Tests
             click(lv, "saveToolStripMenuItem");
             Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(old + ".szw"));
             Assert.Equal(p1, lv.Program_File_Name);
-            Assert.Equal("王五", wchar_util.hwt(lv.szw_da->nm));
+            Assert.Equal("王五", wchar_util.to_string(lv.szw_da->nm));
         }
     }
 }
