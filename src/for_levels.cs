@@ -150,7 +150,7 @@ namespace pckcsj_student
             byte[] vdata = null;
             Boolean status = false;
             sbyte* ptr;
-            DateTime d_time, t_time;
+            DateTime t_time;
             try
             {
                 if (File.Exists(Program_File_Name))
@@ -195,7 +195,7 @@ namespace pckcsj_student
         {
             int i, pn, rn;
             String s;
-            double d1, d2;
+            double d1;
             string[] rows;
             ct_dgv.Rows.Clear();
 
@@ -207,11 +207,9 @@ namespace pckcsj_student
                 rows = new string[] { s };
                 ct_dgv.Rows.Add(rows);
                 d1 = Math.Round(szw_da->lines[i].height * 1000) / 1000;
-                d2 = d1;
-                ct_dgv.Rows[i].Cells[1].Value = d2.ToString();
+                ct_dgv.Rows[i].Cells[1].Value = d1.ToString();
                 d1 = Math.Round(szw_da->lines[i].l) / 1000;
-                d2 = d1;
-                ct_dgv.Rows[i].Cells[2].Value = d2.ToString();
+                ct_dgv.Rows[i].Cells[2].Value = d1.ToString();
 
             }
 
@@ -222,7 +220,7 @@ namespace pckcsj_student
         {
             int i, pn, rn;
             String s;
-            double d1, d2;
+            double d1;
             string[] rows;
             dt_dgv.Rows.Clear();
             dt_dgv_cd.Rows.Clear();
@@ -238,14 +236,11 @@ namespace pckcsj_student
                 rows = new string[] { s };
                 dt_dgv.Rows.Add(rows);
                 d1 = Math.Round(szw_da->lines[i].l) / 1000;
-                d2 = d1;
-                dt_dgv.Rows[i].Cells[1].Value = d2.ToString();
+                dt_dgv.Rows[i].Cells[1].Value = d1.ToString();
                 d1 = Math.Round(szw_da->lines[i].height * 1000) / 1000;
-                d2 = d1;
-                dt_dgv.Rows[i].Cells[2].Value = d2.ToString();
+                dt_dgv.Rows[i].Cells[2].Value = d1.ToString();
                 d1 = Math.Round(szw_da->lines[i].corr * 1000) / 1000;
-                d2 = d1;
-                dt_dgv.Rows[i].Cells[3].Value = d2.ToString();
+                dt_dgv.Rows[i].Cells[3].Value = d1.ToString();
 
 
             }
@@ -256,18 +251,15 @@ namespace pckcsj_student
                 if (szw_da->dian[i].height_g > 0)
                 {
                     DataGridViewRow row = dt_dgv_cd.Rows[i];
-                    Color color = Color.Red;
-                    row.DefaultCellStyle.ForeColor = color;
+                    row.DefaultCellStyle.ForeColor = Color.Red;
                     d1 = Math.Round(szw_da->dian[i].height*1000) / 1000;
-                    d2 = d1;
-                    dt_dgv_cd.Rows[i].Cells[1].Value = d2.ToString()+"（已知值）";
+                    dt_dgv_cd.Rows[i].Cells[1].Value = d1.ToString()+"（已知值）";
                     dt_dgv_cd.Rows[i].Cells[1].ReadOnly = true;
                 }
                 else
                 {
                     d1 = Math.Round(szw_da->dian[i].height_pc * 1000) / 1000;
-                    d2 = d1;
-                    dt_dgv_cd.Rows[i].Cells[1].Value = d2.ToString();
+                    dt_dgv_cd.Rows[i].Cells[1].Value = d1.ToString();
                 }
             }
 
@@ -313,8 +305,7 @@ namespace pckcsj_student
             {
                 if (szw_da->dian[i].height_g > 0)
                 {
-                    ccp = i;
-                    richTextBox2.AppendText(" " + ccp.ToString() + " ");
+                    richTextBox2.AppendText(" " + i.ToString() + " ");
                 }
 
             }
@@ -373,8 +364,8 @@ namespace pckcsj_student
                     gm1.FillEllipse(mySolidBrush1, y/100 + 20-5, graph_p.Height -20 - x/100-5, 10, 10);
                     gm.FillEllipse(mySolidBrush1, y/100 + 20-5, graph_p.Height - 20 - x/100-5, 10, 10);
                 }
-                gm1.DrawString(" " + i.ToString(), myfont, Brushes.Black, (float)((y / 100 + 20)), (float)(graph_p.Height - 20 - x / 100-4));
-                gm.DrawString(" " + i.ToString(), myfont, Brushes.Black, (float)((y / 100 + 20)), (float)(graph_p.Height - 20 - x / 100-4));
+                gm1.DrawString(" " + i.ToString(), myfont, Brushes.Black, y / 100 + 20, graph_p.Height - 20 - x / 100-4);
+                gm.DrawString(" " + i.ToString(), myfont, Brushes.Black, y / 100 + 20, graph_p.Height - 20 - x / 100-4);
 
                 
             }
@@ -455,7 +446,7 @@ Type.Missing, Type.Missing);
 
             {
                 String s;
-                double d1, d2;
+                double d1;
                 int pn, rn;
                 pn = szw_da->lines[i].pn;
                 rn = szw_da->lines[i].rn;
@@ -463,14 +454,11 @@ Type.Missing, Type.Missing);
 
                 excelSheet.Cells[i + 2, 1] = s;
                 d1 = Math.Round(szw_da->lines[i].l) / 1000;
-                d2 = d1;
-                excelSheet.Cells[i + 2, 2] = d2.ToString();
+                excelSheet.Cells[i + 2, 2] = d1.ToString();
                 d1 = Math.Round(szw_da->lines[i].height * 1000) / 1000;
-                d2 = d1;
-                excelSheet.Cells[i + 2, 3] = d2.ToString();
+                excelSheet.Cells[i + 2, 3] = d1.ToString();
                 d1 = Math.Round(szw_da->lines[i].corr * 1000) / 1000;
-                d2 = d1;
-                excelSheet.Cells[i + 2, 4] = d2.ToString();
+                excelSheet.Cells[i + 2, 4] = d1.ToString();
 
             }
             excelSheet.Cells[1, 6] = "测点编号";
@@ -478,9 +466,8 @@ Type.Missing, Type.Missing);
             n = szw_da->dcs;
             for (int i = 0; i < n; i++)
             {
-                double d1, d2;
+                double d1;
                 d1 = 0.001 * (int)(szw_da->dian[i].height_pc *1000);
-                d2 = d1;
                
                 pmt = " " + i;
                 if (szw_da->dian[i].height_g > 0)
@@ -488,13 +475,12 @@ Type.Missing, Type.Missing);
                     pmt = pmt + " -基准";
                 }
                 excelSheet.Cells[i + 2, 6] = pmt;
-                excelSheet.Cells[i + 2, 7] = d2.ToString();
+                excelSheet.Cells[i + 2, 7] = d1.ToString();
 
                 if (szw_da->dian[i].height_g > 0)
                 {
                     d1 = 0.001 * (int)(szw_da->dian[i].height_g *1000);
-                    d2 = d1;
-                    excelSheet.Cells[i + 2, 7] = d2.ToString();
+                    excelSheet.Cells[i + 2, 7] = d1.ToString();
                 }
 
             }
@@ -559,15 +545,15 @@ Type.Missing, Type.Missing);
         private unsafe int keywords_checksum()
         {
             int wp = 0;
-            for (int i = 0; i < (int)wchar_util.wcslen(szw_da->dt); i++)
+            for (int i = 0; i < wchar_util.wcslen(szw_da->dt); i++)
             {
                 wp = wp + szw_da->dt[i] ;
             }
-            for (int i = 0; i < (int)wchar_util.wcslen(szw_da->xh); i++)
+            for (int i = 0; i < wchar_util.wcslen(szw_da->xh); i++)
             {
                 wp = wp + szw_da->xh[i] ;
             }
-            for (int i = 0; i < (int)wchar_util.wcslen(szw_da->nm); i++)
+            for (int i = 0; i < wchar_util.wcslen(szw_da->nm); i++)
             {
                 wp = wp + szw_da->nm[i] ;
             }
@@ -981,7 +967,7 @@ Type.Missing, Type.Missing);
         {
             DialogResult result;
             FileStream fs = null;
-            DateTime d_time, t_time;
+            DateTime t_time;
             
             
 
